@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using GandalfConverter;
 using Xunit;
@@ -68,6 +70,13 @@ public class GandalfConverterTests
             "   subitem_values = 0, 7, 0, 1",
             "   subitem_status = 1",
             "   other = 1, 2, 3" }, lines);
+
+        // The file's points stay decimal points under a comma culture.
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try { lines = Convert("2011", "convert2011", "[Items]\n   subitem_values = 2.5, 1.5, 0, 1\n   subitem_status = 1\n"); }
+        finally { Thread.CurrentThread.CurrentCulture = culture; }
+        Assert.Equal("   subitem_values = 0.4, -1.5, 0, 1", lines[1]);
     }
 
     [Fact]

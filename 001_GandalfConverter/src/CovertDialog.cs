@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -92,7 +93,7 @@ namespace GandalfConverter
                     // comma.
                     l2 = p2 - p1 - 2;
                     val2 = kvpair.Value.Substring(p1+2, l2);
-                    double d = double.Parse(val2);
+                    double d = double.Parse(val2, CultureInfo.InvariantCulture);
                     // A zero value has no inverse, so the line is left unchanged.
                     if (d == 0) continue;
                     d = Math.Round(1 / d, 4);
@@ -102,7 +103,7 @@ namespace GandalfConverter
                     // The offset starts at p2 + 2, after ", ", and runs to the following comma.
                     p3 = p2 - (p1 + l2 + 4);
                     val2 = kvpair.Value.Substring(p1+l2+4, p3);
-                    double d1 = double.Parse(val2);
+                    double d1 = double.Parse(val2, CultureInfo.InvariantCulture);
                     d1 *= -1;
 
                     // creating new subitem
@@ -145,134 +146,140 @@ namespace GandalfConverter
             string line = reader.ReadLine();
             i++;
 
-            // skip starting rows
-            while (line != null && line.Trim() != "[Items]")
+            try
             {
-                line = reader.ReadLine();
-                i++;
-            }
-
-            line = reader.ReadLine();
-            i++;
-
-            while (line != null && line.Trim() != "[Item]")
-            {
-                line = reader.ReadLine();
-                i++;
-            }
-
-            while (line != null)
-            {
-                string units = "";
-                string info_p1 = "";
-                string subitem_p4 = "";
-                int seek4InsertItemRows = 0;
-
-                line = reader.ReadLine();
-                i++;
-                while (line != null && line.Trim().StartsWith("units = '") == false)
+                // skip starting rows
+                while (line != null && line.Trim() != "[Items]")
                 {
-                    if(line.Trim().StartsWith("info = '"))
-                    {
-                        int p1 = line.Trim().IndexOf('\'', 8);
-                        // Text between "info = '" and the next quote.
-                        info_p1 = line.Trim().Substring(8, p1 - 8);        // angle[deg]
-                    }
-
                     line = reader.ReadLine();
                     i++;
                 }
-                if (line != null)
-                {
-                    bool unitsequalsinproject = false;
-                    int existing_subitem_startpos = 0;
-                    int existing_subitem_endpos = 0;
 
-                    int p2 = line.Trim().IndexOf('\'', 9);
-                    units = line.Trim().Substring(9, p2 - 9);           // deg
+                line = reader.ReadLine();
+                i++;
+
+                while (line != null && line.Trim() != "[Item]")
+                {
+                    line = reader.ReadLine();
+                    i++;
+                }
+
+                while (line != null)
+                {
+                    string units = "";
+                    string info_p1 = "";
+                    string subitem_p4 = "";
+                    int seek4InsertItemRows = 0;
 
                     line = reader.ReadLine();
                     i++;
-
-                    // If a units line is not followed directly by item_values, the scan ends for
-                    // all later items.
-                    if (line.Trim().StartsWith("item_values = "))
+                    while (line != null && line.Trim().StartsWith("units = '") == false)
                     {
-                        // "item_values = -5.000000, -400.000000, 0.001000"
-
-                        // value1
-                        int p1, p3;
-                        p1 = line.Trim().IndexOf(',', 14);
-                        string item_values_p1 = line.Trim().Substring(14, p1 - 14);
-                        // value2
-                        p2 = line.Trim().IndexOf(',', p1 + 1);
-                        string item_values_p2 = line.Trim().Substring(p1 + 2, p2 - p1 - 2);
-                        // value3
-                        p3 = line.Trim().IndexOf(',', p2 + 1);
-                        // The third value becomes the scaling of the new subitem.
-                        subitem_p4 = line.Trim().Substring(p2 + 2, p3 - p2 - 2);
-
-                        // Read as a 0-based index, this is the line after item_values, so the item
-                        // rows land directly below it.
-                        seek4InsertItemRows = i;
-                        
-                        // searching of units definition
-                        int prevline_seek = 0;
-                        string searchstring;
-                        // The end marker must match exactly, with two spaces.
-                        while (line != null && line.Trim() != "EndSect  // Item")
+                        if(line.Trim().StartsWith("info = '"))
                         {
-                            if(line.Trim().StartsWith("[SubItem]"))
-                            {
-                                prevline_seek = i;
-                            }
-                            line = reader.ReadLine();
-                            i++;
-
-                            searchstring = "units = '" + units + "'";
-                            if(line.Trim().StartsWith(searchstring))
-                            {
-                                unitsequalsinproject = true;
-                                existing_subitem_startpos = prevline_seek;
-                            }
-                            if(line.Trim().StartsWith("EndSect  // SubItem"))
-                            {
-                                if(unitsequalsinproject && existing_subitem_endpos == 0)
-                                   existing_subitem_endpos = i;
-
-                            }
+                            int p1 = line.Trim().IndexOf('\'', 8);
+                            // Text between "info = '" and the next quote.
+                            info_p1 = line.Trim().Substring(8, p1 - 8);        // angle[deg]
                         }
 
-                        // storing subitem
-                        if(unitsequalsinproject == false)
-                        {
-                            // i - 1 is the 0-based index of the item's EndSect line, so the new
-                            // subsection goes just above it.
-                            SubItem s = new SubItem(txb_File.Text, i - 1, seek4InsertItemRows, info_p1);
-                            s._units = units;
-                            s._subitem_values_p4 = subitem_p4;
+                        line = reader.ReadLine();
+                        i++;
+                    }
+                    if (line != null)
+                    {
+                        bool unitsequalsinproject = false;
+                        int existing_subitem_startpos = 0;
+                        int existing_subitem_endpos = 0;
 
-                            if (unitsequalsinproject)
+                        int p2 = line.Trim().IndexOf('\'', 9);
+                        units = line.Trim().Substring(9, p2 - 9);           // deg
+
+                        line = reader.ReadLine();
+                        i++;
+
+                        // If a units line is not followed directly by item_values, the scan ends for
+                        // all later items.
+                        if (line.Trim().StartsWith("item_values = "))
+                        {
+                            // "item_values = -5.000000, -400.000000, 0.001000"
+
+                            // value1
+                            int p1, p3;
+                            p1 = line.Trim().IndexOf(',', 14);
+                            string item_values_p1 = line.Trim().Substring(14, p1 - 14);
+                            // value2
+                            p2 = line.Trim().IndexOf(',', p1 + 1);
+                            string item_values_p2 = line.Trim().Substring(p1 + 2, p2 - p1 - 2);
+                            // value3
+                            p3 = line.Trim().IndexOf(',', p2 + 1);
+                            // The third value becomes the scaling of the new subitem.
+                            subitem_p4 = line.Trim().Substring(p2 + 2, p3 - p2 - 2);
+
+                            // Read as a 0-based index, this is the line after item_values, so the item
+                            // rows land directly below it.
+                            seek4InsertItemRows = i;
+                        
+                            // searching of units definition
+                            int prevline_seek = 0;
+                            string searchstring;
+                            // The end marker must match exactly, with two spaces.
+                            while (line != null && line.Trim() != "EndSect  // Item")
                             {
-                                s._existing_subitem_start_pos = existing_subitem_startpos;
-                                s._existing_subitem_end_pos = existing_subitem_endpos;
+                                if(line.Trim().StartsWith("[SubItem]"))
+                                {
+                                    prevline_seek = i;
+                                }
+                                line = reader.ReadLine();
+                                i++;
+
+                                searchstring = "units = '" + units + "'";
+                                if(line.Trim().StartsWith(searchstring))
+                                {
+                                    unitsequalsinproject = true;
+                                    existing_subitem_startpos = prevline_seek;
+                                }
+                                if(line.Trim().StartsWith("EndSect  // SubItem"))
+                                {
+                                    if(unitsequalsinproject && existing_subitem_endpos == 0)
+                                       existing_subitem_endpos = i;
+
+                                }
                             }
 
-                            // Prepending keeps the list in descending file order. Each insertion
-                            // then shifts only lines below positions still to be used.
-                            extensions.Insert(0, s);
-                        }
+                            // storing subitem
+                            if(unitsequalsinproject == false)
+                            {
+                                // i - 1 is the 0-based index of the item's EndSect line, so the new
+                                // subsection goes just above it.
+                                SubItem s = new SubItem(txb_File.Text, i - 1, seek4InsertItemRows, info_p1);
+                                s._units = units;
+                                s._subitem_values_p4 = subitem_p4;
+
+                                if (unitsequalsinproject)
+                                {
+                                    s._existing_subitem_start_pos = existing_subitem_startpos;
+                                    s._existing_subitem_end_pos = existing_subitem_endpos;
+                                }
+
+                                // Prepending keeps the list in descending file order. Each insertion
+                                // then shifts only lines below positions still to be used.
+                                extensions.Insert(0, s);
+                            }
                         
-                    }
-                    else
-                    {
-                        break;
-                    }
+                        }
+                        else
+                        {
+                            break;
+                        }
                    
+                    }
+                    if (line == null) break;
                 }
-                if (line == null) break;
             }
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
 
 
             foreach (SubItem s in extensions)
