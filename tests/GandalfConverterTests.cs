@@ -14,9 +14,9 @@ public class GandalfConverterTests
     static object Field(object o, string name) =>
         o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
-    // Runs a private conversion on a file typed into the dialog's box, as the Convert button does
-    // before its closing MessageBox.
-    static string[] Convert(string version, string method, string content)
+    // Runs the version's private conversion on a file typed into the dialog's box, as the Convert
+    // button does before its closing MessageBox.
+    static string[] Convert(string version, string content)
     {
         string path = Path.GetTempFileName();
         try
@@ -25,7 +25,7 @@ public class GandalfConverterTests
             using (var dialog = new CovertDialog(version))
             {
                 ((TextBox)Field(dialog, "txb_File")).Text = path;
-                typeof(CovertDialog).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+                typeof(CovertDialog).GetMethod("convert" + version, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
             }
             return File.ReadAllLines(path);
         }
@@ -52,7 +52,7 @@ public class GandalfConverterTests
     [Fact]
     public void Convert2011InvertsAndNegatesOnlyActiveNonZeroSubitems()
     {
-        var lines = Convert("2011", "convert2011", @"[Items]
+        var lines = Convert("2011", @"[Items]
    subitem_values = 3, 5, 0, 1
    subitem_status = 1
    subitem_values = 4, 2, 0, 1
@@ -74,7 +74,7 @@ public class GandalfConverterTests
         // The file's points stay decimal points under a comma culture.
         var culture = Thread.CurrentThread.CurrentCulture;
         Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-        try { lines = Convert("2011", "convert2011", "[Items]\n   subitem_values = 2.5, 1.5, 0, 1\n   subitem_status = 1\n"); }
+        try { lines = Convert("2011", "[Items]\n   subitem_values = 2.5, 1.5, 0, 1\n   subitem_status = 1\n"); }
         finally { Thread.CurrentThread.CurrentCulture = culture; }
         Assert.Equal("   subitem_values = 0.4, -1.5, 0, 1", lines[1]);
     }
@@ -82,7 +82,7 @@ public class GandalfConverterTests
     [Fact]
     public void Convert2009AddsSubItemsOnlyToItemsWithoutTheirUnits()
     {
-        var lines = Convert("2009", "convert2009", @"[Header]
+        var lines = Convert("2009", @"[Header]
    version = 2009
 [Items]
    [Item]
