@@ -49,7 +49,7 @@ namespace GandalfConverter
         /// </summary>
         private void convert2011()
         {
-            Dictionary<int, string> _rows2Swwap = new Dictionary<int, string>();
+            Dictionary<int, string> rows2Swap = new Dictionary<int, string>();
 
             StreamReader reader = new StreamReader(txb_File.Text, Encoding.Default);
             int i=0;
@@ -65,7 +65,7 @@ namespace GandalfConverter
                     {
                         // The key is the 1-based number of the previous line. Each number occurs
                         // once, so Add never sees a duplicate.
-                        _rows2Swwap.Add(i - 1, prevline);
+                        rows2Swap.Add(i - 1, prevline);
                     }
                 }
                 catch (Exception e)
@@ -79,7 +79,7 @@ namespace GandalfConverter
 
             reader.Close();
 
-            foreach (KeyValuePair<int, string> kvpair in _rows2Swwap)
+            foreach (KeyValuePair<int, string> kvpair in rows2Swap)
             {
                 try
                 {
@@ -465,7 +465,7 @@ namespace GandalfConverter
                     text += String.Format("\n{0}EndSect // SubItem", tabulator);
                     // Ends the last line, since InsertLineInFile adds no break. The leading "\n"
                     // leaves a blank line before [SubItem].
-                    text += String.Format("\n", tabulator);
+                    text += "\n";
 
                     string toEditItem = "";
                     toEditItem += String.Format("{0}item_defunit = '{1}'", tabulator, _info_p1);
