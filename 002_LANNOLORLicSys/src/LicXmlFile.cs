@@ -219,14 +219,14 @@ namespace LANNOLOR.LicSys
 			XmlElement Child = null;
 
 			Rtn.Clear();
-			bool n = string.IsNullOrEmpty(ChildName);
+			bool allChildren = string.IsNullOrEmpty(ChildName);
 			// Names are compared case-insensitively through ToUpper. A null or empty ChildName
 			// returns every child.
-			if (!n) ChildName = ChildName.ToUpper();
+			if (!allChildren) ChildName = ChildName.ToUpper();
 			for (int i = 0; i < el.ChildNodes.Count; i++)
 			{
 				Child = (XmlElement)el.ChildNodes[i];
-				if (Child.Name.ToUpper() == ChildName || n)
+				if (Child.Name.ToUpper() == ChildName || allChildren)
 				{
 					Rtn.Add(Child.InnerXml);
 				}
